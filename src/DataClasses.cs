@@ -75,3 +75,15 @@ public class Items
     public FirItem[] FirItems { get; set; }
 }
 #endregion
+
+#region EUnlockType
+/// <summary>
+/// 解锁方式，0为免费
+/// </summary>
+public enum EUnlockType
+{
+    None,
+
+    Video
+}
+#endregion
