@@ -71,12 +71,12 @@ public static class Host
 			Input.mousePosition = new Vector3(world.x / unit + Screen.width / 2f, world.y / unit + Screen.height / 2f, 0);
 			return target;
 		}
-		var path2 = new List<Transform>();
+		var chain = new List<Transform>();
 		for (var t = target.transform; t.parent != null; t = t.parent)
 		{
-			path2.Insert(0, t);
+			chain.Insert(0, t);
 		}
-		foreach (var t in path2)
+		foreach (var t in chain)
 		{
 			var cover = Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).Skip(t.GetSiblingIndex() + 1).LastOrDefault(s => s.gameObject.activeSelf && s is RectTransform r
 				&& r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1, 1)

@@ -134,7 +134,7 @@ namespace UnityEngine
 			}
 			foreach (var co in coroutines.ToList())
 			{
-				if (co.wait is WaitForSeconds w ? Time.time >= co.until : !(co.wait is WaitForEndOfFrame) && co.frame < Time.frameCount)
+				if (co.wait is WaitForSeconds ? Time.time >= co.until : !(co.wait is WaitForEndOfFrame) && co.frame < Time.frameCount)
 				{
 					co.Step();
 				}
