@@ -151,6 +151,7 @@ public class SecMenu : MonoBehaviour
         {
             var togs = ChildMenu.GetComponent<ThirMenu>().ToggleList;
             ChildMenu.GetComponent<ThirMenu>().IsSimulative = true;
+            UIController.Instance.ThirIndex = thirIndex;
             togs[thirIndex].isOn = true;
         }
         ChildMenu.GetComponent<ThirMenu>().IsSimulative = false;

@@ -96,6 +96,16 @@ public class RuleTests : Game
 	}
 
 	[Fact]
+	public void AChoiceAfterSwitchingMenusReplacesTheReselectedItem()
+	{
+		Play();
+		Choose("Faces", 2, 3);
+		Tap("Canvas/MenuFrame/FirMenu/Hair", Item(1));
+		Assert.Equal("bangs_b_base", Sprite("Character/Body/Hair/Bangs/Base"));
+		Assert.Equal(1, Body.GetComponent<Recorder>().SelectedProps["10"]);
+	}
+
+	[Fact]
 	public void ALockedLumpUnlocksWithARewardedVideo()
 	{
 		RewardBasedVideoAd.ServeAds = true;
