@@ -33,6 +33,11 @@ public class DeleteTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         {
             return;
         }
+        // 没有按住的目标只是划过垃圾桶,不会删除
+        if (TargetObject != null && !TargetObject.GetComponent<InteractionController>().Locked)
+        {
+            TargetObject = null;
+        }
         trashImage.localScale = Vector3.one * 1.2f;
     }
 
@@ -43,7 +48,7 @@ public class DeleteTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
             return;
         }
         trashImage.localScale = Vector3.one;
-        if (BodyController.Instance.Body.GetComponent<InteractionController>().Locked)
+        if (TargetObject == null || TargetObject.GetComponent<InteractionController>().Locked)
         {
             return;
         }
@@ -56,6 +61,7 @@ public class DeleteTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         {
             Destroy(TargetObject);
         }
+        TargetObject = null;
     }
 
     public System.Collections.IEnumerator CheckTouch()

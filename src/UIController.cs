@@ -222,6 +222,12 @@ public class UIController : MonoBehaviour
         BodyController.Instance.enabled = false;
         Texture2D sshot = CaptureCamera(Camera.main, Camera.main.pixelRect);
         Image image = SharePanel.transform.Find("ShareFrame/AvatarImage").GetComponent<Image>();
+        // The last screenshot's sprite and texture are released before the new one takes their place.
+        if (image.sprite != null)
+        {
+            Destroy(image.sprite.texture);
+            Destroy(image.sprite);
+        }
         Sprite sprite = Sprite.Create(sshot, new Rect(0, 0, sshot.width, sshot.height), new Vector2(0.5f, 0.5f), 100);
         image.sprite = sprite;
         SharePanel.SetActive(true);

@@ -206,8 +206,6 @@ public class RuleTests : Game
 		Tap("Canvas/DownBtns/AddBtn");
 		var body = Find("Character/#1");
 		var trash = Find("Canvas/DeleteTrigger");
-		void Send<T>(GameObject to, int finger, System.Action<T, PointerEventData> call) =>
-			Engine.Frame(() => Host.Send(to, new PointerEventData(null) { pointerId = finger }, call));
 
 		Send<IPointerDownHandler>(body, 0, (h, d) => h.OnPointerDown(d));
 		Send<IPointerEnterHandler>(trash, 1, (h, d) => h.OnPointerEnter(d));
@@ -220,4 +218,34 @@ public class RuleTests : Game
 		Send<IPointerExitHandler>(trash, 0, (h, d) => h.OnPointerExit(d));
 		Assert.Equal(1, Bodies);
 	}
+
+	[Fact]
+	public void TheTrashDeletesOnlyWhatIsLiftedOverIt()
+	{
+		Play();
+		Tap("Canvas/MenuFrame/FirMenu/Decorations", "Canvas/GoodsFrame/ThirScroll/Viewport/Content/#0/Button");
+		var sticker = Find("Decorations/Layer0/#0");
+		var trash = Find("Canvas/DeleteTrigger");
+		void Cross()
+		{
+			Send<IPointerEnterHandler>(trash, 0, (h, d) => h.OnPointerEnter(d));
+			Send<IPointerExitHandler>(trash, 0, (h, d) => h.OnPointerExit(d));
+		}
+
+		Send<IPointerDownHandler>(sticker, 0, (h, d) => h.OnPointerDown(d));
+		Cross();
+		Assert.True(sticker);
+		Send<IPointerUpHandler>(sticker, 0, (h, d) => h.OnPointerUp(d));
+		Cross();
+		Assert.True(sticker);
+
+		Tap("Canvas/DownBtns/AddBtn", "Canvas/DownBtns/AddBtn");
+		Host.Trash("Character/#2");
+		Cross();
+		Assert.Equal(2, Bodies);
+	}
+
+	/// <summary>One finger's event on the object, in a frame of its own.</summary>
+	static void Send<T>(GameObject to, int finger, System.Action<T, PointerEventData> call) =>
+		Engine.Frame(() => Host.Send(to, new PointerEventData(null) { pointerId = finger }, call));
 }
