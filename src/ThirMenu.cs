@@ -75,25 +75,25 @@ public class ThirMenu : MonoBehaviour
 			{
 				index = act.GetComponent<Identify>().Index;
 				
-				ThirItem[] thirMenu = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ThirItems;
+				ThirItem[] thirItems = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ThirItems;
 				itemRect = act.transform.parent.GetComponent<RectTransform>();
 				Transform[] garment = BodyController.Instance.Garment;
 				
 				UIController.Instance.ThirIndex = index;
 				// The record key is the two menu indices joined as text, e.g. FirIndex 1 and
 				// SecIndex 3 give "13".
-				string details = string.Empty+UIController.Instance.FirIndex+UIController.Instance.SecIndex;
-				BodyController.Instance.Body.GetComponent<Recorder>().RecordSelected(details, index);
+				string category = string.Empty+UIController.Instance.FirIndex+UIController.Instance.SecIndex;
+				BodyController.Instance.Body.GetComponent<Recorder>().RecordSelected(category, index);
 				
-				if (thirMenu[index].PropsSprite != null) // 有选中属性，即可换装，提前选好要更换的属性数据
+				if (thirItems[index].PropsSprite != null) // 有选中属性，即可换装，提前选好要更换的属性数据
 				{
-					string src = thirMenu[index].PropsSprite;
+					string src = thirItems[index].PropsSprite;
 					
 					Sprite sprite = Resources.Load<Sprite>(src);
 					
 					// The substring checks run in order and the first match wins, so a path
 					// containing both "dress" and "upper" takes only the dress branch.
-					if (thirMenu[index].PropsSprite.Contains("dress"))
+					if (thirItems[index].PropsSprite.Contains("dress"))
 					{
 						BodyController.Instance.Body.GetComponent<Recorder>().DeleteSelected("20");
 						BodyController.Instance.Body.GetComponent<Recorder>().DeleteSelected("21");
@@ -110,7 +110,7 @@ public class ThirMenu : MonoBehaviour
 							}
 						}
 					}
-					else if (thirMenu[index].PropsSprite.Contains("lower"))
+					else if (thirItems[index].PropsSprite.Contains("lower"))
 					{
 						BodyController.Instance.Body.GetComponent<Recorder>().DeleteSelected("23");
 						// The slot held in garment[0] is reset only when it already shows a
@@ -121,7 +121,7 @@ public class ThirMenu : MonoBehaviour
 						}
 						BodyController.Instance.ResetSlot(garment[3]);
 					}
-					else if (thirMenu[index].PropsSprite.Contains("pants"))
+					else if (thirItems[index].PropsSprite.Contains("pants"))
 					{
 						BodyController.Instance.Body.GetComponent<Recorder>().DeleteSelected("23");
 						if (garment[0].GetComponent<SpriteRenderer>().sprite != null)
@@ -130,7 +130,7 @@ public class ThirMenu : MonoBehaviour
 						}
 						BodyController.Instance.ClearSlot(garment[2]);
 					}
-					else if (thirMenu[index].PropsSprite.Contains("upper"))
+					else if (thirItems[index].PropsSprite.Contains("upper"))
 					{
 						BodyController.Instance.Body.GetComponent<Recorder>().DeleteSelected("23");
 						if (garment[0].GetComponent<SpriteRenderer>().sprite != null)
@@ -138,7 +138,7 @@ public class ThirMenu : MonoBehaviour
 							BodyController.Instance.ResetSlot(garment[0]); // Dress
 						}
 					}
-					else if (thirMenu[index].PropsSprite.Contains("background"))
+					else if (thirItems[index].PropsSprite.Contains("background"))
 					{
 						// Returning here skips ChangeSprite, pose, colour, composition and
 						// colour-box handling, and any further active toggles in the loop.
@@ -153,31 +153,31 @@ public class ThirMenu : MonoBehaviour
 
 				// Pose, colour lump and composition are checked independently, so one item may
 				// change several of them together.
-				if (thirMenu[index].PosePath != null)
+				if (thirItems[index].PosePath != null)
 				{
-					Pose pose = Resources.Load<Pose>(thirMenu[index].PosePath);
+					Pose pose = Resources.Load<Pose>(thirItems[index].PosePath);
 					BodyController.Instance.ChangePose(pose.Base, pose.Line, pose.Subline);
 				}
 				
-				if (thirMenu[index].LumpPath != null)
+				if (thirItems[index].LumpPath != null)
 				{
-					string lump = thirMenu[index].LumpPath;
+					string lump = thirItems[index].LumpPath;
 					ColorLump coldata = Resources.Load<ColorLump>(lump);
 					
 					BodyController.Instance.Dye(coldata); // 初始化换装换色
 				}
 				
-				if (thirMenu[index].Composition != null) // 有组合路径，三面侧的头发、眼睛换组合或花图
+				if (thirItems[index].Composition != null) // 有组合路径，三面侧的头发、眼睛换组合或花图
 				{
 					// The first ColorLump entry of the second-level item sets the default dye, so
 					// that array must have at least one element.
 					if (dataItems.FirItems[UIController.Instance.FirIndex].Sprite == "Hair") // 头发用右侧色板区分，每个发型对应一个组合路径
 					{
-						string compPath = thirMenu[index].Composition;
-						ColorRes[] iClorLump = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ColorLump;
+						string compPath = thirItems[index].Composition;
+						ColorRes[] hairColorLumps = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ColorLump;
 						
 						Composition comp = Resources.Load<Composition>(compPath);
-						ColorLump coldata = Resources.Load<ColorLump>(iClorLump[0].Path);
+						ColorLump coldata = Resources.Load<ColorLump>(hairColorLumps[0].Path);
 						
 						BodyController.Instance.ChangeComposition(comp); // 默认改变组合花图
 						BodyController.Instance.Dye(coldata); 
@@ -188,13 +188,13 @@ public class ThirMenu : MonoBehaviour
 						// take a single composition.
 						if (index < 12)
 						{
-							string pathL = thirMenu[index].Composition;
-							string pathR = thirMenu[index].Composition1;
-							ColorRes[] eClorLump = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ColorLump;
+							string pathL = thirItems[index].Composition;
+							string pathR = thirItems[index].Composition1;
+							ColorRes[] eyeColorLumps = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ColorLump;
 							
 							Composition compL = Resources.Load<Composition>(pathL);
 							Composition compR = Resources.Load<Composition>(pathR);
-							EyeColorLump colL = Resources.Load<EyeColorLump>(eClorLump[0].Path);
+							EyeColorLump colL = Resources.Load<EyeColorLump>(eyeColorLumps[0].Path);
 							
 							Composition comp = ScriptableObject.CreateInstance<Composition>(); // 由于左眼换色，整体眼睛需要隐藏；在改变左右眼前清空整体眼睛
 							comp.Sprites = new Sprite[] { new Sprite(), new Sprite() };
@@ -209,7 +209,7 @@ public class ThirMenu : MonoBehaviour
 						}
 						else
 						{
-							string pathL = thirMenu[index].Composition; // Eyelash
+							string pathL = thirItems[index].Composition; // Eyelash
 							
 							Composition compL = Resources.Load<Composition>(pathL);
 							
@@ -221,9 +221,9 @@ public class ThirMenu : MonoBehaviour
        			// A colour box appears when the item has its own ColorPath or its second-level
        			// item has a ColorLump. Multi-colour eye items use box 2, hair uses box 1 and
        			// everything else uses box 0.
-       			if (thirMenu[index].ColorPath != null || dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ColorLump != null)
+       			if (thirItems[index].ColorPath != null || dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ColorLump != null)
         		{
-        			if (dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].NormalSprite.Contains("eye") && !thirMenu[index].SingleColor)
+        			if (dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].NormalSprite.Contains("eye") && !thirItems[index].SingleColor)
 					{
 						boxRect = ColorBoxes[2].GetComponent<RectTransform>();
 						ColorBoxes[2].SetActive(true);
@@ -270,8 +270,8 @@ public class ThirMenu : MonoBehaviour
 				BodyController.Instance.ResetPose();
 			}
 			
-			string details = string.Empty+UIController.Instance.FirIndex+UIController.Instance.SecIndex;
-			BodyController.Instance.Body.GetComponent<Recorder>().DeleteSelected(details);
+			string category = string.Empty+UIController.Instance.FirIndex+UIController.Instance.SecIndex;
+			BodyController.Instance.Body.GetComponent<Recorder>().DeleteSelected(category);
 		}
 	}	
 	
