@@ -86,18 +86,18 @@ public class SecMenu : MonoBehaviour
         if(dataItems.FirItems[UIController.Instance.FirIndex].Sprite == "Decorations" && 
         !dataItems.FirItems[UIController.Instance.FirIndex].SecItems[index].NormalSprite.Contains("background"))
         {
-            var tempLocker = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ThirItems;
+            var thirItems = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ThirItems;
             for(int i = 0; i < dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ThirItems.Length; i++)
             {   //Instantiate a btn instead of toggle
                 var thirItem = Instantiate(ThirItemBtn, ChildMenu, false);
                 var btnObj = thirItem.transform.Find("Button");
                 //Check Unlock type, close the mask or do nothing.
-                if(tempLocker[i].UnlockType == EUnlockType.Video)
+                if(thirItems[i].UnlockType == EUnlockType.Video)
                 {
-                    if(Data.Instance.JudgeItemIsLocked(tempLocker[i].Name))
+                    if(Data.Instance.JudgeItemIsLocked(thirItems[i].Name))
                     {
-                        beUnlockedName = tempLocker[i].Name;
-                        string lockedName = tempLocker[i].Name;
+                        beUnlockedName = thirItems[i].Name;
+                        string lockedName = thirItems[i].Name;
                         thirItem.transform.Find("LockedMask").gameObject.SetActive(true);
                         thirItem.transform.Find("LockedMask").GetComponent<Button>().onClick.AddListener(()=>{
                             beUnlockedName = lockedName;
@@ -117,18 +117,18 @@ public class SecMenu : MonoBehaviour
         }
         else
         {
-            var tempLocker = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ThirItems;
-            for(int i = 0; i < tempLocker.Length; i++)
+            var thirItems = dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ThirItems;
+            for(int i = 0; i < thirItems.Length; i++)
             {
                 var thirItem = Instantiate(ThirItemToggle, ChildMenu, false);
                 var togObj = thirItem.transform.Find("Toggle");
                 //Check Unlock type, close the mask or do nothing.
-                if(tempLocker[i].UnlockType == EUnlockType.Video)
+                if(thirItems[i].UnlockType == EUnlockType.Video)
                 {
-                    if(Data.Instance.JudgeItemIsLocked(tempLocker[i].Name))
+                    if(Data.Instance.JudgeItemIsLocked(thirItems[i].Name))
                     {
-                        beUnlockedName = tempLocker[i].Name;
-                        string lockedName = tempLocker[i].Name;
+                        beUnlockedName = thirItems[i].Name;
+                        string lockedName = thirItems[i].Name;
                         thirItem.transform.Find("LockedMask").gameObject.SetActive(true);
                         thirItem.transform.Find("LockedMask").GetComponent<Button>().onClick.AddListener(()=>{
                             beUnlockedName = lockedName;
