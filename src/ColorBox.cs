@@ -212,7 +212,6 @@ public class ColorBox : MonoBehaviour
 
     IEnumerator CheckRewarded(GameObject gameObj)
     {
-        var beforeRewarded = AdManager.Instance.RewardedEnd;
         //End while loop in 0.8 seconds.
         int timer = 0;
         while(true)

@@ -90,7 +90,6 @@ public class SecMenu : MonoBehaviour
             for(int i = 0; i < dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].ThirItems.Length; i++)
             {   //Instantiate a btn instead of toggle
                 var thirItem = Instantiate(ThirItemBtn, ChildMenu, false);
-                var btnObj = thirItem.transform.Find("Button");
                 //Check Unlock type, close the mask or do nothing.
                 if(thirItems[i].UnlockType == EUnlockType.Video)
                 {
@@ -175,7 +174,6 @@ public class SecMenu : MonoBehaviour
 
     IEnumerator CheckRewarded(GameObject gameObj)
     {
-        var beforeRewarded = AdManager.Instance.RewardedEnd;
         //End while loop in 0.8 seconds.
         int timer = 0;
         while(true)
