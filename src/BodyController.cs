@@ -372,20 +372,20 @@ public class BodyController : MonoBehaviour
     {
         var secItem = Data.Instance.DataItem.FirItems[0].SecItems[2];
         var thirItem = Data.Instance.DataItem.FirItems[0].SecItems[2].ThirItems[0];
-        var lCom = thirItem.Composition;
-        var rCom = thirItem.Composition1;
+        var leftPath = thirItem.Composition;
+        var rightPath = thirItem.Composition1;
         var colorRes = secItem.ColorLump;
-        var lpath = Resources.Load<Composition>(lCom);
-        var rpath = Resources.Load<Composition>(rCom);
-        var lumpPath = Resources.Load<EyeColorLump>(colorRes[0].Path);
-        var emptySprite = ScriptableObject.CreateInstance<Composition>();
-        emptySprite.Sprites = new[] { new Sprite(), new Sprite() };
+        var leftComp = Resources.Load<Composition>(leftPath);
+        var rightComp = Resources.Load<Composition>(rightPath);
+        var eyeLump = Resources.Load<EyeColorLump>(colorRes[0].Path);
+        var emptyComp = ScriptableObject.CreateInstance<Composition>();
+        emptyComp.Sprites = new[] { new Sprite(), new Sprite() };
         //　清空
-        ChangeComposition(emptySprite, EyeTran);
-        ChangeEyeComposition(lpath, "LeftEye", EyeTran);
-        ChangeEyeComposition(rpath, "RightEye", EyeTran);
-        DyeEye(lumpPath, "LeftEye", EyeTran);
-        DyeEye(lumpPath, "RightEye", EyeTran);
+        ChangeComposition(emptyComp, EyeTran);
+        ChangeEyeComposition(leftComp, "LeftEye", EyeTran);
+        ChangeEyeComposition(rightComp, "RightEye", EyeTran);
+        DyeEye(eyeLump, "LeftEye", EyeTran);
+        DyeEye(eyeLump, "RightEye", EyeTran);
     }
 
     public void Dye(ColorLump lump, Transform slot = null)
