@@ -20,12 +20,6 @@ public class BodyController : MonoBehaviour
 
     public Sprite[] InitalSkin;
 
-    private ColorLump currentLump;
-
-    private Transform outerTran;
-
-    private Transform eyeTran;
-
     private Transform poseTran;
 
     /// <summary>
@@ -49,8 +43,7 @@ public class BodyController : MonoBehaviour
     {
         get
         {
-            outerTran = Body.Find("Clothes/Outer");
-            return outerTran;
+            return Body.Find("Clothes/Outer");
         }
     }
 
@@ -58,8 +51,7 @@ public class BodyController : MonoBehaviour
     {
         get
         {
-            eyeTran = Body.Find("Faces/Eye");
-            return eyeTran;
+            return Body.Find("Faces/Eye");
         }
     }
 
@@ -67,8 +59,7 @@ public class BodyController : MonoBehaviour
     {
         get
         {
-            currentLump = Body.GetComponent<Recorder>().CurrentLump;
-            return currentLump;
+            return Body.GetComponent<Recorder>().CurrentLump;
         }
     }
 
@@ -139,7 +130,7 @@ public class BodyController : MonoBehaviour
     public void RemoveBody()
     {
         var bodyList = UIController.Instance.BodyList;
-        var index = bodyList.IndexOf(Body.transform);
+        var index = bodyList.IndexOf(Body);
         if (index <= 0)
         {
             return;
@@ -427,7 +418,6 @@ public class BodyController : MonoBehaviour
 
     private Transform FindPropsSlot()
     {
-        Transform tran = Body.GetChild(UIController.Instance.FirIndex).GetChild(UIController.Instance.SecIndex);
-        return tran;
+        return Body.GetChild(UIController.Instance.FirIndex).GetChild(UIController.Instance.SecIndex);
     }
 }
