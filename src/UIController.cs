@@ -107,7 +107,7 @@ public class UIController : MonoBehaviour
         // The new body copies position and sort order before the old one is destroyed, so its
         // place and stacking are unchanged.
         GameObject go = Instantiate(BodyPrefab, Character, false);
-        go.transform.localPosition = oldBody.transform.localPosition;
+        go.transform.localPosition = oldBody.localPosition;
         go.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder = BodyController.Instance.Body.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder;
         BodyList.Add(go.transform);
         // The old entry is swapped out of the list, so the character count stays the same.
@@ -138,18 +138,18 @@ public class UIController : MonoBehaviour
         
         if (BodyList.Count > 0)
         {
-            Transform tmp = BodyList[BodyList.Count - 1];
+            Transform lastBody = BodyList[BodyList.Count - 1];
             GameObject go = Instantiate(BodyPrefab, Character, false);
 
 			// A new body is offset by 0.3 from the last one, towards the centre. A last body at x
 			// 1.2 gives 0.9, and one at 0 gives 0.3.
-			if (tmp.transform.localPosition.x > 1)
+			if (lastBody.localPosition.x > 1)
 			{
-				go.transform.localPosition = new Vector3(tmp.localPosition.x - 0.3f, tmp.localPosition.y, tmp.localPosition.z);
+				go.transform.localPosition = new Vector3(lastBody.localPosition.x - 0.3f, lastBody.localPosition.y, lastBody.localPosition.z);
 			}
 			else
 			{
-				go.transform.localPosition = new Vector3(tmp.localPosition.x + 0.3f, tmp.localPosition.y, tmp.localPosition.z);
+				go.transform.localPosition = new Vector3(lastBody.localPosition.x + 0.3f, lastBody.localPosition.y, lastBody.localPosition.z);
 			}
             
 			// The count before adding becomes the sort order, so with two bodies the new one gets
