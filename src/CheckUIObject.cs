@@ -14,8 +14,8 @@ public class CheckUIObject : MonoBehaviour
      {
          if(Input.GetMouseButtonDown(0))
          {
-             var wrongUI = GetUIObject(Input.mousePosition);
-             foreach(var ui in wrongUI)
+             var uiObjects = GetUIObject(Input.mousePosition);
+             foreach(var ui in uiObjects)
              {   //If mouse click on ColorBox, do nothing
                  if(ui.gameObject.name.Contains("ColorBox"))
                  {

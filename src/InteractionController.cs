@@ -55,9 +55,9 @@ public class InteractionController : MonoBehaviour,
 
     public void OnDrag(PointerEventData eventData)
     {
-        Vector3 singal = Camera.main.ScreenToWorldPoint(eventData.position);
-        Vector3 lastOne = Camera.main.ScreenToWorldPoint(eventData.position - eventData.delta);
-        Vector3 delta = singal - lastOne;
+        Vector3 currentPoint = Camera.main.ScreenToWorldPoint(eventData.position);
+        Vector3 lastPoint = Camera.main.ScreenToWorldPoint(eventData.position - eventData.delta);
+        Vector3 delta = currentPoint - lastPoint;
         transform.position += delta;
     }
 }
