@@ -87,12 +87,12 @@ public class ColorBox : MonoBehaviour
 
             Toggle tog = lump.transform.Find("Toggle").GetComponent<Toggle>();
             tog.group = group;
-            string[] spiltPath = colors[i].Path.Split('/');
+            string[] splitPath = colors[i].Path.Split('/');
 
             if(li.LumpType == "Clothes" || li.LumpType == "Hair" || li.LumpType == "Ornaments")
             {
                 tog.transform.Find("Background").GetComponent<Image>().sprite = Resources.Load<Sprite>(
-                                                    "ColorLumps/Hair&Clothes/Icons/" + spiltPath[spiltPath.Length-1]);
+                                                    "ColorLumps/Hair&Clothes/Icons/" + splitPath[splitPath.Length-1]);
                 tog.onValueChanged.AddListener(LumpRespond);
             }
             else
@@ -100,13 +100,13 @@ public class ColorBox : MonoBehaviour
                 if(dataItems.FirItems[UIController.Instance.FirIndex].SecItems[UIController.Instance.SecIndex].NormalSprite.Contains("eye"))
                 {
                     tog.transform.Find("Background").GetComponent<Image>().sprite = Resources.Load<Sprite>(
-                                                    "ColorLumps/Eye/Icons/" + spiltPath[spiltPath.Length-1]);
+                                                    "ColorLumps/Eye/Icons/" + splitPath[splitPath.Length-1]);
                     tog.onValueChanged.AddListener(EyeLumpRespond);
                 }
                 else
                 {
                     tog.transform.Find("Background").GetComponent<Image>().sprite = Resources.Load<Sprite>(
-                                                    "ColorLumps/Hair&Clothes/Icons/" + spiltPath[spiltPath.Length-1]);
+                                                    "ColorLumps/Hair&Clothes/Icons/" + splitPath[splitPath.Length-1]);
                     tog.onValueChanged.AddListener(LumpRespond);
                 }
             }

@@ -73,9 +73,9 @@ public class FirMenu : MonoBehaviour
 
             if(i < firItem.SecItems.Length)
             {
-                var normaSprite = Resources.Load<Sprite>(firItem.SecItems[i].NormalSprite);
+                var normalSprite = Resources.Load<Sprite>(firItem.SecItems[i].NormalSprite);
                 var pressSprite = Resources.Load<Sprite>(firItem.SecItems[i].PressSprite);
-                obj.Find("Background").GetComponent<Image>().sprite = normaSprite;
+                obj.Find("Background").GetComponent<Image>().sprite = normalSprite;
                 obj.Find("Background/Checkmark").GetComponent<Image>().sprite = pressSprite;
                 obj.gameObject.SetActive(true);
             }
