@@ -17,15 +17,15 @@ public class HelpInfo : MonoBehaviour
     public Button RightArrowBtn;
     public Physics2DRaycaster Raycaster;
 
-    private Vector3 initalPos;
+    private Vector3 initialPos;
     private float offset = 720f; //偏移值
     private float speed = 8f; //移动速度
     private float accuracy = 3f; //移动精确度
-    private int factor = 4; //代表面板的页面 0代表"第一页" 4代表"第五页"
+    private int page = 4; //代表面板的页面 0代表"第一页" 4代表"第五页"
 
     void Start()
     {
-		initalPos = transform.position;
+		initialPos = transform.position;
         // Page width follows the screen width, replacing the 720 default.
         offset = Screen.width;
         // The presence of NextRun means the guide was seen before, so the guide closes at once. On
@@ -36,8 +36,8 @@ public class HelpInfo : MonoBehaviour
             Raycaster.enabled = true;
             BodyController.Instance.enabled = true;
             PlayerPrefs.SetInt("NextRun", 1);
-            transform.position = initalPos;
-            factor = 4;
+            transform.position = initialPos;
+            page = 4;
             
             GuidePanel.SetActive(false);
         }
@@ -55,9 +55,9 @@ public class HelpInfo : MonoBehaviour
         // slide ends, which stops overlapping slides.
         if (dir > 0)
         {
-            if (factor < 4)
+            if (page < 4)
             {
-                factor++;
+                page++;
                 RightArrowBtn.interactable = false;
                 LeftArrowBtn.interactable = false;
                 StartCoroutine(MoveCoroutine(dir));
@@ -65,9 +65,9 @@ public class HelpInfo : MonoBehaviour
         }
         else
         {
-            if (factor > 0)
+            if (page > 0)
             {
-                factor--;
+                page--;
                 RightArrowBtn.interactable = false;
                 LeftArrowBtn.interactable = false;
                 StartCoroutine(MoveCoroutine(dir));
@@ -97,8 +97,8 @@ public class HelpInfo : MonoBehaviour
         BodyController.Instance.enabled = true;
         // Restores the start position and page 4, so the guide opens from its first state if shown
         // again.
-        transform.position = initalPos;
-        factor = 4;
+        transform.position = initialPos;
+        page = 4;
         GuidePanel.SetActive(false);
 
         AudioManager.Instance.PlayAudioEffect("effect_button");
