@@ -61,7 +61,7 @@ public class UIScroll : MonoBehaviour
         }
     }
 
-	public void OnScrollThirContent(Vector2 test)
+	public void OnScrollThirContent(Vector2 normalizedPosition)
 	{
 		// The scroll value is ignored; only Content's anchored position is copied.
 		ThirContentDup.anchoredPosition = Content.anchoredPosition;
