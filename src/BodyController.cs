@@ -201,12 +201,12 @@ public class BodyController : MonoBehaviour
         var ba = slot.Find("Pose/Base").GetComponent<SpriteRenderer>();
         var li = slot.Find("Pose/Line").GetComponent<SpriteRenderer>();
         var sub = slot.Find("Pose/Subline").GetComponent<SpriteRenderer>();
-        var obj = Data.Instance.DataItem.FirItems[UIController.Instance.FirIndex]
+        var thirItem = Data.Instance.DataItem.FirItems[UIController.Instance.FirIndex]
             .SecItems[UIController.Instance.SecIndex].ThirItems[UIController.Instance.ThirIndex];
         ba.sortingLayerName = "Skin";
         li.sortingLayerName = "Skin";
         sub.sortingLayerName = "Skin";
-        if (obj.PosePath != null && obj.PosePath.Contains("Outer"))
+        if (thirItem.PosePath != null && thirItem.PosePath.Contains("Outer"))
         {
             ba.sortingLayerName = "Arm";
             li.sortingLayerName = "Arm";
@@ -321,12 +321,12 @@ public class BodyController : MonoBehaviour
         var ba = outer.Find("Pose/Base").GetComponent<SpriteRenderer>();
         var li = outer.Find("Pose/Line").GetComponent<SpriteRenderer>();
         var sub = outer.Find("Pose/Subline").GetComponent<SpriteRenderer>();
-        var obj = Data.Instance.DataItem.FirItems[UIController.Instance.FirIndex]
+        var thirItem = Data.Instance.DataItem.FirItems[UIController.Instance.FirIndex]
             .SecItems[UIController.Instance.SecIndex].ThirItems[UIController.Instance.ThirIndex];
         ba.sortingLayerName = "Skin";
         li.sortingLayerName = "Skin";
         sub.sortingLayerName = "Skin";
-        if (obj.PosePath != null && obj.PosePath.Contains("Outer"))
+        if (thirItem.PosePath != null && thirItem.PosePath.Contains("Outer"))
         {
             ba.sortingLayerName = "Arm";
             li.sortingLayerName = "Arm";
