@@ -64,9 +64,9 @@ public class Decorator
         var category = Body.Find(eye.Category);
         if(eye.ResType == "Composition")
         {
-            Composition temp = ScriptableObject.CreateInstance<Composition>();
-            temp.Sprites = new Sprite[2]{new Sprite(),new Sprite()};
-            BodyController.Instance.ChangeComposition(temp, category);
+            Composition emptyComp = ScriptableObject.CreateInstance<Composition>();
+            emptyComp.Sprites = new Sprite[2]{new Sprite(),new Sprite()};
+            BodyController.Instance.ChangeComposition(emptyComp, category);
             var compLeft = Resources.Load<Composition>(eye.LeftEyePath);
             var compRight = Resources.Load<Composition>(eye.RightEyePath);
             var eyeColorLumpLeft = Resources.Load<EyeColorLump>(eye.LeftColor);
