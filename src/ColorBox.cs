@@ -180,8 +180,8 @@ public class ColorBox : MonoBehaviour
                         .FirItems[UIController.Instance.FirIndex]
                         .SecItems[UIController.Instance.SecIndex]
                         .ColorLump[toggle.transform.parent.GetComponent<LumpIdentify>().Index-offset].Path;
-        ColorLump colorLump = Resources.Load<ColorLump>(path);
-        BodyController.Instance.Dye(colorLump);
+        ColorLump lump = Resources.Load<ColorLump>(path);
+        BodyController.Instance.Dye(lump);
     }
 
     private void DyeEyeColor(Toggle toggle)
@@ -190,8 +190,8 @@ public class ColorBox : MonoBehaviour
                         .FirItems[UIController.Instance.FirIndex]
                         .SecItems[UIController.Instance.SecIndex]
                         .ColorLump[toggle.transform.parent.GetComponent<LumpIdentify>().Index-offset].Path;
-        EyeColorLump colorLump = Resources.Load<EyeColorLump>(path);
-        BodyController.Instance.DyeEye(colorLump, dir);
+        EyeColorLump lump = Resources.Load<EyeColorLump>(path);
+        BodyController.Instance.DyeEye(lump, dir);
     }
 
     public void OnAdBtnClick(GameObject gameObj)
