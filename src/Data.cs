@@ -48,8 +48,8 @@ public class Data : MonoBehaviour
                 pathList.Add(res);
             }
         }
-        var jsonS = JsonMapper.ToJson(pathList);
-        File.WriteAllText(@"D:\DevelopForCalbenix\AvatarMaker\2017.3.1f\AvatarMaker\Assets\Resources\Data\temp.json", jsonS);
+        var json = JsonMapper.ToJson(pathList);
+        File.WriteAllText(@"D:\DevelopForCalbenix\AvatarMaker\2017.3.1f\AvatarMaker\Assets\Resources\Data\temp.json", json);
     }
 
     /// <summary>
